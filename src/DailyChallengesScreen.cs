@@ -1,0 +1,36 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+
+public class DailyChallengesScreen : MonoBehaviour 
+{
+    public Text countDown;
+    private Coroutine _updateTimer;
+
+    void OnEnable()
+    {
+        _updateTimer = StartCoroutine(UpdateTimer());
+    }
+
+    void OnDisable()
+    {
+        StopCoroutine(_updateTimer);
+    }
+
+    /// <summary>
+    /// Ticks four times a second; hours use TotalHours so a wait over a day shows e.g. 27:05:09
+    /// instead of wrapping.
+    /// </summary>
+    IEnumerator UpdateTimer()
+    {
+        while (true)
+        {
+            System.TimeSpan timeLeft = ChallengeStorage.Instance.GetTimeUntilNewChallenges();
+            countDown.text = ((int)timeLeft.TotalHours).ToString("D2") + ':'
+                             + timeLeft.Minutes.ToString("D2") + ':'
+                             + timeLeft.Seconds.ToString("D2");
+
+            yield return new WaitForSeconds(0.25f);
+        }
+    }
+}

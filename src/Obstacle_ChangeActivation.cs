@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class Obstacle_ChangeActivation : Obstacle_Base {
+	public GameObject[] activate;
+	public GameObject[] deactivate;
+
+	/// <summary>
+	/// Each enable restores the initial state: activate list off, deactivate list on.
+	/// </summary>
+	void OnEnable() {
+		SetAll(deactivate, activate);
+	}
+
+	public override void OnTriggered(GameObject other) {
+		base.OnTriggered(other);
+
+		Rigidbody rb = other.GetComponent<Rigidbody>();
+		if (rb != null) {
+			// Kinematic or slow hitters (0.1 units per second or less) change nothing, yet
+			// base.OnTriggered has already blocked further hits.
+			if (rb.isKinematic || rb.velocity.sqrMagnitude <= 0.1f * 0.1f) { return; }
+		}
+
+		SetAll(activate, deactivate);
+	}
+
+	void SetAll(GameObject[] setActive, GameObject[] setInactive) {
+		foreach(GameObject go in setActive) {
+			go.SetActive(true);
+		}
+
+		foreach(GameObject go in setInactive) {
+			go.SetActive(false);
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class SetPhysicsCenterOfMass : MonoBehaviour
+{
+	public Vector3 newCenterVec;
+	public Transform newCenterTf;
+
+	public SetPhysicsCenterOfMass() {
+	}
+
+	/** MonoBehaviour functions **/
+
+	void Start () {
+		Rigidbody rb = GetComponent<Rigidbody>();
+		if(rb == null)
+			return;
+
+		Vector3 vec = newCenterVec;
+		// A set target overrides newCenterVec with its offset from this object's position.
+		if(newCenterTf != null)
+			vec = newCenterTf.position - transform.position;
+
+		rb.centerOfMass = vec;
+	}
+}
