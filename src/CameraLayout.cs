@@ -52,7 +52,7 @@ public class CameraLayout : MonoBehaviour
         ResetCameras(null);
     }
 
-    public void ResetCameras(Transform watched)
+    public void ResetCameras(Transform watched = null)
     {
         primaryCamera.enabled = true;
 

@@ -74,6 +74,12 @@ public class SystemControl : MonoBehaviour {
 		
 	} // Awake()
 
+	void OnDestroy( )
+	{
+		doorBoard?.Quit( );
+		lightBoard?.Quit( );
+	}
+
 
 	public bool isCannonFired()
 	{
