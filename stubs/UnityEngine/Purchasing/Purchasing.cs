@@ -1,5 +1,6 @@
 // Stand-in for Unity IAP: products come from the builder, billing answers unpaid unless a test approves.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -147,11 +148,18 @@ namespace UnityEngine.Purchasing
             var product = Array.Find(products.all, p => p.definition.id == productId);
             bool approved = approveNext && product != null;
             approveNext = false;
-            if (approved)
-                listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
-            else
-                listener.OnPurchaseFailed(product, product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined);
+            Action deliver = () =>
+            {
+                if (approved)
+                    listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
+                else
+                    listener.OnPurchaseFailed(product, product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined);
+            };
+            // Billing answers asynchronously, as the real store does: the result comes on a later frame.
+            if (listener is MonoBehaviour mb) mb.StartCoroutine(NextFrame(deliver)); else deliver();
         }
+
+        static IEnumerator NextFrame(Action deliver) { yield return null; deliver(); }
 
         public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
 
