@@ -16,7 +16,7 @@ Control: one command a line on stdin, one reply line on stdout ("ready" first, o
   lights                  -> STATE FLASHES (last game state, -1 before any; flash count)
   quit, or end of stdin   removes the links and exits
 """
-import os, pty, select, signal, struct, sys, termios, threading, tty
+import os, pty, select, signal, struct, sys, termios, threading, time, tty
 
 lock = threading.Lock()
 state = {'credits': 0, 'tickets': 0, 'inputs': 0, 'plunger': 0, 'state': -1, 'flashes': 0}
@@ -28,7 +28,7 @@ def short(v):
 
 class Board:
     def __init__(self, path, door):
-        self.path, self.door, self.seq, self.buf = path, door, 0, b''
+        self.path, self.door, self.seq, self.buf, self.sent = path, door, 0, b'', 0
         self.master, self.slave = pty.openpty()
         tty.setraw(self.slave)
         if os.path.lexists(path):
@@ -57,17 +57,20 @@ class Board:
             self.buf = self.buf[10:]
             with lock:
                 reply = self.packet(cmd, p1)
-            # The code reads every reply before its next packet, so unread input is left from a failed
-            # exchange; a real board's device drops it when reopened.
-            termios.tcflush(self.slave, termios.TCIFLUSH)
             os.write(self.master, reply)
+            self.sent = time.monotonic()
 
 
 def serve(boards):
     fds = {b.master: b for b in boards}
     while True:
-        for fd in select.select(list(fds), [], [])[0]:
+        for fd in select.select(list(fds), [], [], 0.01)[0]:
             fds[fd].read()
+        # The code reads a whole reply at once, so a part still unread later is left from a failed
+        # exchange; a real board's device drops it when the code closes and reopens it.
+        for b in boards:
+            if time.monotonic() - b.sent > 0.015:
+                termios.tcflush(b.slave, termios.TCIFLUSH)
 
 
 def main():

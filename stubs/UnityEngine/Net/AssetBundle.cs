@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.AssetBundle: a bundle file is a text list of asset names; each asset is
-// what the host registered under that bundle and name, else a blank placeholder.
+// Stand-in for UnityEngine.AssetBundle: a text list of asset names, each the object the host registered or a blank placeholder.
 using System;
 using System.Collections.Generic;
 

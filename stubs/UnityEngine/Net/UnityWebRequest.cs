@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Networking's web requests: GET and HEAD over HTTP (HttpClient) and
-// file:// URLs, finished on a worker thread; asset bundles served from and stored in Caching.
+// Stand-in for UnityEngine.Networking's web requests: GET/HEAD over HTTP and file:// on a worker thread, bundles via Caching.
 using System;
 using System.Collections.Generic;
 using System.IO;
