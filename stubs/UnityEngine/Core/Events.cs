@@ -15,6 +15,7 @@ namespace UnityEngine.Events
 	{
 		public Object target;
 		public string methodName;
+		public bool hasBoolArgument, boolArgument;
 	}
 
 	[Serializable]
@@ -33,6 +34,11 @@ namespace UnityEngine.Events
 		{
 			m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name });
 		}
+		/// <summary>Editor side: wires a method with the bool argument the inspector stores with it (e.g. GameObject.SetActive).</summary>
+		public void AddPersistentListener(UnityAction<bool> call, bool argument)
+		{
+			m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, hasBoolArgument = true, boolArgument = argument });
+		}
 		protected void Add(Delegate call) { m_Calls.Add(call); }
 		protected void Remove(Delegate call) { m_Calls.Remove(call); }
 
@@ -43,7 +49,8 @@ namespace UnityEngine.Events
 				if (p.target == null) continue;
 				MethodInfo m = Engine.Method(p.target.GetType(), p.methodName);
 				int count = m == null ? -1 : m.GetParameters().Length;
-				if (count == args.Length || count == 0) Run(() => m.Invoke(p.target, count == 0 ? null : args));
+				if (p.hasBoolArgument) { if (count == 1) Run(() => m.Invoke(p.target, new object[] { p.boolArgument })); }
+				else if (count == args.Length || count == 0) Run(() => m.Invoke(p.target, count == 0 ? null : args));
 			}
 			foreach (Delegate d in m_Calls.ToArray()) Run(() => d.DynamicInvoke(args));
 		}
