@@ -178,7 +178,7 @@ public class PlayerInventory : ISerializable
 		_bucks = 0;
 
 		_lastStaminaCheckTime = DateTime.MinValue;
-		_maxStamina = 100f;
+		RecalculateMaxStamina();
 		_currentStamina = _maxStamina;
 	}
 
