@@ -77,6 +77,7 @@ public class ItemButton : MonoBehaviour
 		Debug.Log("Buying item");
 		inv.AddInventoryItem (item.id, true);
 		inv.EquipItem (item.id);
+		SetItem (item);
 	}
 
 	public void SetItem(InventoryStorage.InventoryItem newItem)
