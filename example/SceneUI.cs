@@ -1,4 +1,5 @@
-// The mobile prefab: the mobile managers and the screens, their buttons wired as the inspector does.
+// The mobile prefab: the mobile managers and the screens under an always shown bar of coins and bucks,
+// their buttons wired as the inspector does.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -30,6 +31,9 @@ static partial class Scene
 
 		GameObject ui = P("UI", m), menu = P("MainMenu", ui), fire = P("FireScreen", ui, false), summary = P("Summary", ui, false),
 			store = P("Store", ui, false), reward = P("DailyReward", ui, false), challenges = P("DailyChallenges", ui, false);
+		GameObject bar = P("TopBar", ui);
+		Add<CoinText>(P("Coins", bar));
+		Add<CashText>(P("Bucks", bar));
 		MessageDialogs dialogs = Add<MessageDialogs>(ui);
 		dialogs.dialog = P("Dialog", ui, false);
 		dialogs.titleText = Label(dialogs.dialog, "Title", "");
@@ -45,7 +49,6 @@ static partial class Scene
 			("Boots", InventoryCategory.Boots, outfit.SetBootsCategory) };
 
 		Label(menu, "Title", "CARL THE STUNTMAN");
-		Money(menu);
 		Nav(menu, "Play", "Play", menu, fire);
 		Set(Nav(menu, "Store", "Store", menu, store, equip), false, bank);
 		Nav(menu, "Reward", "Daily Reward", menu, reward);
@@ -93,11 +96,9 @@ static partial class Scene
 		cheats.cheats[0].onEntered.AddPersistentListener(launch.Cheat);
 
 		Label(summary, "Title", "Round over!");
-		Money(summary);
 		Nav(summary, "Again", "Fire again", summary, fire);
 		Nav(summary, "Menu", "Menu", summary, menu);
 
-		Money(store);
 		Set(Btn(store, "OutfitTab", "Outfit"), false, bank).onClick.AddPersistentListener(equip.SetActive, true);
 		Set(Btn(store, "BankTab", "Bank"), false, equip).onClick.AddPersistentListener(bank.SetActive, true);
 		Nav(store, "Back", "Back", store, menu);
@@ -120,7 +121,6 @@ static partial class Scene
 
 		DailyRewardScreen daily = Add<DailyRewardScreen>(reward);
 		Label(reward, "Title", "Daily Reward");
-		Money(reward);
 		daily.countDown = Label(reward, "NextRewardIn", "");
 		daily.mark = P("Claimed", reward, false);
 		Label(daily.mark, "Text", "Today's reward is claimed.");
@@ -133,12 +133,6 @@ static partial class Scene
 	}
 
 	static FireScreen.State State(GameObject on, params GameObject[] off) { return new FireScreen.State { turnOn = new[] { on }, turnOff = off }; }
-
-	static void Money(GameObject parent)
-	{
-		Add<CoinText>(P("Coins", parent));
-		Add<CashText>(P("Bucks", parent));
-	}
 
 	static GameObject ItemButtonPrefab()
 	{
