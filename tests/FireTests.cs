@@ -26,6 +26,9 @@ public class FireTests : Scene
 		p.AddComponent<GameScore>();
 		p.AddComponent<Audio>();
 		p.AddComponent<InventoryStorage>().defaultEquippedItems = new string[0];
+		StaminaLevelStorage levels = p.AddComponent<StaminaLevelStorage>();
+		levels.dataFileName = Data("StaminaLevels.csv");
+		levels.ImportData();
 		AssetBundleLoader loader = p.AddComponent<AssetBundleLoader>();
 		loader.baseURL = new Uri(Path.Combine(Root, "stubs", "content")).AbsoluteUri;
 		loader.version = "1";
@@ -74,6 +77,7 @@ public class FireTests : Scene
 
 		fire.SetFiredState();
 		Assert.Equal(energy - 1, inventory.CurrentStamina);
+		Assert.Equal("11/12", fire.powerDisplay.valueText.text);
 		GameObject carl = GameObject.FindGameObjectWithTag("Player");
 		Rigidbody body = carl.GetComponentInChildren<Rigidbody>();
 		Assert.Equal(new Vector3(0, 0, 20), body.velocity);
