@@ -9,7 +9,6 @@ public class CharacterDisplay: MonoBehaviour
 
 	private void OnEnable()
 	{
-		MobileGame.Instance.storeDisplay = this;
 		DisplayConfiguration(null);
 	}
 

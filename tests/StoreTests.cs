@@ -29,6 +29,20 @@ public class StoreTests : GameScene
 		Assert.True(loaded);
 	}
 
+	static ItemButton ItemButtonPrefab()
+	{
+		ItemButton prefab = AddPrefab<ItemButton>("ItemButton");
+		prefab.gameObject.AddComponent<Button>();
+		prefab.icon = prefab.gameObject.AddComponent<Image>();
+		prefab.equippedBG = Engine.Prefab("Equipped", prefab.transform);
+		GameObject[] groups = new[] { "bucks", "coins", "level", "owned" }.Select(n => Engine.Prefab(n, prefab.transform).AddComponent<Text>().gameObject).ToArray();
+		prefab.bucksGroup = groups[0];
+		prefab.coinsGroup = groups[1];
+		prefab.levelGroup = groups[2];
+		prefab.ownedGroup = groups[3];
+		return prefab;
+	}
+
 	[Fact]
 	public void ClickedItemIsCheckedForLevelThenFundsThenBoughtEquippedAndPreviewed()
 	{
@@ -46,7 +60,7 @@ public class StoreTests : GameScene
 		dialogs.yesButton = Add<Text>("Yes").gameObject.AddComponent<Button>();
 		dialogs.noButton = Add<Text>("No").gameObject.AddComponent<Button>();
 		dialogs.gameObject.SetActive(true);
-		ItemButton button = Add<ItemButton>("Item");
+		ItemButton button = UnityEngine.Object.Instantiate(ItemButtonPrefab());
 		Action<string> click = id =>
 		{
 			button.item = items.GetItem(id);
@@ -69,6 +83,7 @@ public class StoreTests : GameScene
 		Assert.Equal(0, inv.Bucks);
 		Assert.True(inv.IsItemEquipped("head_propeller"));
 		Assert.NotNull(GameObject.Find("Carl(Clone)/Root/Head/PropellerHat(Clone)"));
+		Assert.Equal("Equipped", button.ownedGroup.activeSelf ? button.ownedGroup.GetComponent<Text>().text : null);
 
 		inv.AddInventoryItem("head_helmet");
 		click("head_helmet");
@@ -81,15 +96,8 @@ public class StoreTests : GameScene
 	[Fact]
 	public void EquipScreenListsTheAvailableItemsOfItsCategoryWithPriceLevelOrOwned()
 	{
-		ItemButton prefab = AddPrefab<ItemButton>("ItemButton");
-		prefab.gameObject.AddComponent<Button>();
-		prefab.icon = prefab.gameObject.AddComponent<Image>();
-		prefab.equippedBG = Engine.Prefab("Equipped", prefab.transform);
-		GameObject[] groups = new[] { "bucks", "coins", "level", "owned" }.Select(n => Engine.Prefab(n, prefab.transform).AddComponent<Text>().gameObject).ToArray();
-		prefab.bucksGroup = groups[0];
-		prefab.coinsGroup = groups[1];
-		prefab.levelGroup = groups[2];
-		prefab.ownedGroup = groups[3];
+		ItemButton prefab = ItemButtonPrefab();
+		GameObject[] groups = { prefab.bucksGroup, prefab.coinsGroup, prefab.levelGroup, prefab.ownedGroup };
 		EquipScreen screen = Inactive<EquipScreen>("Equip");
 		screen.itemButtonPrefab = prefab.gameObject;
 		screen.contentTf = screen.transform;
