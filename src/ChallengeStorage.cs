@@ -67,7 +67,7 @@ public class ChallengeStorage: ImportableStorage
 
 	public bool IsDateInTimeSpan(System.DateTime dt)
 	{
-		return (dt - CurrentChallengeDate()).TotalDays <= 1;
+		return dt >= CurrentChallengeDate() && (dt - CurrentChallengeDate()).TotalDays <= 1;
 	}
 
 	public System.TimeSpan GetTimeUntilNewChallenges()

@@ -5,6 +5,9 @@ using UnityEngine.UI;
 public class DailyChallengesScreen : MonoBehaviour 
 {
     public Text countDown;
+    public Text[] challengeNames;
+    public Text[] challengeDescriptions;
+    public Text[] challengeProgress;
     private Coroutine _updateTimer;
 
     void OnEnable()
@@ -29,6 +32,14 @@ public class DailyChallengesScreen : MonoBehaviour
             countDown.text = ((int)timeLeft.TotalHours).ToString("D2") + ':'
                              + timeLeft.Minutes.ToString("D2") + ':'
                              + timeLeft.Seconds.ToString("D2");
+
+            ChallengeStorage.ChallengeData[] challenges = { ChallengeStorage.Instance.GetEasyChallenge(), ChallengeStorage.Instance.GetMediumChallenge(), ChallengeStorage.Instance.GetHardChallenge() };
+            for (int i = 0; i < challenges.Length; i++)
+            {
+                challengeNames[i].text = challenges[i].name;
+                challengeDescriptions[i].text = challenges[i].description;
+                challengeProgress[i].text = MobileGame.Instance.playerInventory.GetAmountFinished(challenges[i]) + "/" + challenges[i].count;
+            }
 
             yield return new WaitForSeconds(0.25f);
         }

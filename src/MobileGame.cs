@@ -115,6 +115,8 @@ public class MobileGame : MonoBehaviour {
         jackpotWinner = false;
 
         playerInventory = PlayerInventory.LoadData();
+        playerInventory.CheckMessageReset();
+        playerInventory.RegisterChallengeMessageHandling();
     }
 
     public void SetupGame() {
@@ -204,6 +206,7 @@ public class MobileGame : MonoBehaviour {
 
         UnityEngine.Object.Destroy(_cannonObj);
         UnityEngine.Object.Destroy(_cameraSystemObj);
+        playerInventory.DeRegisterChallengeMessageHandling();
     }
 
     /// <summary>

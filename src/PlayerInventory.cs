@@ -776,6 +776,14 @@ public class PlayerInventory : ISerializable
 		}
 
 		_lastCountedMessage = DateTime.UtcNow;
+
+		foreach (ChallengeStorage.ChallengeData c in new[] { ChallengeStorage.Instance.GetEasyChallenge(), ChallengeStorage.Instance.GetMediumChallenge(), ChallengeStorage.Instance.GetHardChallenge() })
+		{
+			if (c.messageID == messageID && _messageCount[messageID] == c.count)
+				GiveReward(c);
+		}
+
+		Save();
 	}
 
 	public bool IsChallengeFinished(ChallengeStorage.ChallengeData challenge)
