@@ -127,7 +127,12 @@ static partial class Scene
 		Nav(reward, "Back", "Back", reward, menu);
 
 		Label(challenges, "Title", "Daily Challenges");
-		Add<DailyChallengesScreen>(challenges).countDown = Label(challenges, "NewChallengesIn", "");
+		DailyChallengesScreen today = Add<DailyChallengesScreen>(challenges);
+		today.countDown = Label(challenges, "NewChallengesIn", "");
+		GameObject[] rows = { P("Easy", challenges), P("Medium", challenges), P("Hard", challenges) };
+		today.challengeNames = System.Array.ConvertAll(rows, r => Label(r, "Name", ""));
+		today.challengeDescriptions = System.Array.ConvertAll(rows, r => Label(r, "Description", ""));
+		today.challengeProgress = System.Array.ConvertAll(rows, r => Label(r, "Progress", ""));
 		Nav(challenges, "Back", "Back", challenges, menu);
 		return m;
 	}

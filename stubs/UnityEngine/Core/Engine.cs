@@ -90,11 +90,11 @@ namespace UnityEngine
 			while (Time.time < end && !quitRequested) Frame();
 		}
 
-		/// <summary>Ends the game as the engine does on quit: OnApplicationQuit, then the whole scene goes away.</summary>
+		/// <summary>Ends the game as the engine does on quit: OnApplicationQuit, then the whole scene goes away, the newest objects first.</summary>
 		public static void Shutdown()
 		{
 			foreach (Component c in s_Live.ToList()) Call(c, "OnApplicationQuit");
-			foreach (GameObject g in s_Roots.ToList()) DestroyNow(g);
+			foreach (GameObject g in Enumerable.Reverse(s_Roots.ToList())) DestroyNow(g);
 			PlayerPrefs.Save();
 		}
 
