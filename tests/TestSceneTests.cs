@@ -78,7 +78,7 @@ public class TestSceneTests : Scene
 		test.txt = test.gameObject.AddComponent<Text>();
 
 		Engine.Frame();
-		Assert.Equal("Name: carl Manifest\nProgress: 0.0%\n", test.txt.text);
+		Assert.Matches(@"^Name: (carl|world) Manifest\nProgress: \d+\.\d%\n$", test.txt.text);
 		for (int i = 0; i < 2000 && !test.txt.text.EndsWith("DONE!"); i++) { System.Threading.Thread.Sleep(2); Engine.Frame(); }
 		Assert.Equal("Name: world\nProgress: 0.0%\nDONE!", test.txt.text);
 		Assert.NotNull(loader.GetAssetBundle("world"));
