@@ -111,7 +111,7 @@ static partial class Scene
 		}
 		outfit.contentTf = P("Items", equip).transform;
 		outfit.itemButtonPrefab = ItemButtonPrefab();
-		(mobile.storeDisplay = Add<CharacterDisplay>(P("Preview", equip))).displayPoint = At(P("Podium", equip), 200, 0, 0).transform;
+		Add<CharacterDisplay>(P("Preview", equip)).displayPoint = At(P("Podium", equip), 200, 0, 0).transform;
 		BankScreen vault = Add<BankScreen>(bank);
 		vault.bucksForCoins = new[] { new BankScreen.BucksForCoinsEntry { buckCost = 1, coinsRecieved = 100 }, new BankScreen.BucksForCoinsEntry { buckCost = 5, coinsRecieved = 600 } };
 		vault.gridDisplay = P("Packs", bank).transform;

@@ -9,6 +9,7 @@ public class CharacterDisplay: MonoBehaviour
 
 	private void OnEnable()
 	{
+		MobileGame.Instance.storeDisplay = this;
 		DisplayConfiguration(null);
 	}
 

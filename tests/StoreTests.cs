@@ -51,7 +51,6 @@ public class StoreTests : GameScene
 		Engine.Prefab("Head", Engine.Prefab("Root", factory.poseCarlPrefab.transform).transform);
 		CharacterDisplay display = Inactive<CharacterDisplay>("Display");
 		display.displayPoint = display.transform;
-		MobileGame.Instance.storeDisplay = display;
 		display.gameObject.SetActive(true);
 		MessageDialogs dialogs = Inactive<MessageDialogs>("Dialogs");
 		dialogs.dialog = new GameObject("Dialog");
