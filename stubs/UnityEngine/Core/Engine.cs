@@ -10,12 +10,9 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		internal class PendingInvoke { public MonoBehaviour target; public string method; public float time, repeat; }
-
 		internal static bool s_CreatingAssets;
 		internal static readonly List<GameObject> s_Roots = new List<GameObject>();
 		internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		internal static readonly List<PendingInvoke> s_Invokes = new List<PendingInvoke>();
 		internal static readonly List<Component> s_Live = new List<Component>();
 		static readonly List<Component> s_PendingStart = new List<Component>();
 		static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
@@ -44,7 +41,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject g in s_Roots.ToList()) DestroyNow(g);
-			s_Roots.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Live.Clear(); s_PendingStart.Clear(); s_PendingDestroy.Clear();
+			s_Roots.Clear(); s_Coroutines.Clear(); s_Live.Clear(); s_PendingStart.Clear(); s_PendingDestroy.Clear();
 			Physics.s_Overlaps.Clear();
 			s_FixedAccumulator = 0f;
 			Time.Reset();
@@ -53,7 +50,7 @@ namespace UnityEngine
 			quitRequested = false;
 		}
 
-		/// <summary>Runs one frame: Start, FixedUpdate and triggers on the physics steps, Update, coroutines, Invoke, LateUpdate, then deferred destruction.</summary>
+		/// <summary>Runs one frame: Start, FixedUpdate and triggers on the physics steps, Update, coroutines, LateUpdate, then deferred destruction.</summary>
 		public static void Frame()
 		{
 			Time.BeginFrame(frameTime);
@@ -70,11 +67,6 @@ namespace UnityEngine
 			}
 			foreach (Component c in s_Live.ToList()) if (c.m_EnabledCalled && c.m_Started) Call(c, "Update");
 			foreach (Coroutine co in s_Coroutines.ToList()) if (!co.m_Done && co.Ready) co.Step();
-			foreach (PendingInvoke i in s_Invokes.Where(i => i.time <= Time.time).ToList())
-			{
-				if (i.repeat > 0f) i.time += i.repeat; else s_Invokes.Remove(i);
-				if (i.target != null && i.target.isActiveAndEnabled) Call(i.target, i.method);
-			}
 			foreach (Component c in s_Live.ToList()) if (c.m_EnabledCalled && c.m_Started) Call(c, "LateUpdate");
 			foreach (KeyValuePair<Object, float> d in s_PendingDestroy.Where(d => d.Value <= Time.time).ToList())
 			{
@@ -201,7 +193,7 @@ namespace UnityEngine
 				s_Live.Remove(c);
 				Call(c, "OnDisable");
 			}
-			if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); mb.CancelInvoke(); }
+			if (c is MonoBehaviour mb) mb.StopAllCoroutines();
 		}
 
 		static void Finish(Component c)

@@ -24,11 +24,6 @@ namespace UnityEngine.Events
 		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 		[NonSerialized] readonly List<Delegate> m_Calls = new List<Delegate>();
 
-		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-		public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].target; }
-		public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].methodName; }
-		public void RemoveAllListeners() { m_Calls.Clear(); }
-
 		/// <summary>Editor side: wires a method of an Object as the inspector does; Instantiate copies it with its target remapped.</summary>
 		protected void AddPersistent(Delegate call)
 		{

@@ -35,17 +35,13 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object { return (T)Engine.Clone(original, parent, instantiateInWorldSpace, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, null, true, position, rotation); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, true, position, rotation); }
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null, false, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, null, true, position, rotation); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (obj != null) Engine.ScheduleDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (obj != null) Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object target) { }
 
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindAll(typeof(T)).Cast<T>().ToArray(); }
-		public static Object FindObjectOfType(Type type) { return Engine.FindAll(type).FirstOrDefault(); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = Engine.FindAll(type).ToList();
@@ -54,6 +50,4 @@ namespace UnityEngine
 			return (Object[])result;
 		}
 	}
-
-	public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
 }

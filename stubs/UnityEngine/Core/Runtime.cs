@@ -9,27 +9,21 @@ namespace UnityEngine
 		static float s_DeltaTime;
 		internal static bool s_InFixedStep;
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 
 		internal static void BeginFrame(float frame)
 		{
 			frameCount++;
-			unscaledDeltaTime = frame;
-			unscaledTime += frame;
 			s_DeltaTime = frame * timeScale;
 			time += s_DeltaTime;
 		}
 
 		internal static void Reset()
 		{
-			time = unscaledTime = unscaledDeltaTime = s_DeltaTime = 0f;
+			time = s_DeltaTime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;
@@ -62,20 +56,16 @@ namespace UnityEngine
 	{
 		public delegate void LowMemoryCallback();
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
-		public static event LowMemoryCallback lowMemory;
+		public static event LowMemoryCallback lowMemory { add { } remove { } }
 		public static event LogCallback logMessageReceived;
 
 		/// <summary>Where saves go; the host (or a test) sets it.</summary>
 		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "carl-data");
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static string version { get; set; } = "1.0";
-		public static int targetFrameRate { get; set; } = -1;
 
 		public static void Quit() { Engine.quitRequested = true; }
 		internal static void Log(string message, LogType type) { logMessageReceived?.Invoke(message, "", type); }
-		internal static void RaiseLowMemory() { lowMemory?.Invoke(); }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -87,16 +77,12 @@ namespace UnityEngine
 
 		public static void Log(object message) { Write(message, LogType.Log); }
 		public static void Log(object message, Object context) { Write(message, LogType.Log); }
-		public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log); }
 		public static void LogWarning(object message) { Write(message, LogType.Warning); }
 		public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
-		public static void LogWarningFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Warning); }
 		public static void LogError(object message) { Write(message, LogType.Error); }
 		public static void LogError(object message, Object context) { Write(message, LogType.Error); }
 		public static void LogErrorFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Error); }
 		public static void LogException(Exception exception) { Write(exception, LogType.Exception); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 
 		static void Write(object message, LogType type)
 		{
@@ -110,6 +96,5 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 1080;
 		public static int height { get; set; } = 1920;
-		public static float dpi { get { return 440f; } }
 	}
 }
