@@ -33,7 +33,11 @@ public class DailyChallengesScreen : MonoBehaviour
                              + timeLeft.Minutes.ToString("D2") + ':'
                              + timeLeft.Seconds.ToString("D2");
 
-            ChallengeStorage.ChallengeData[] challenges = { ChallengeStorage.Instance.GetEasyChallenge(), ChallengeStorage.Instance.GetMediumChallenge(), ChallengeStorage.Instance.GetHardChallenge() };
+            ChallengeStorage.ChallengeData[] challenges = {
+                ChallengeStorage.Instance.GetEasyChallenge(),
+                ChallengeStorage.Instance.GetMediumChallenge(),
+                ChallengeStorage.Instance.GetHardChallenge()
+            };
             for (int i = 0; i < challenges.Length; i++)
             {
                 challengeNames[i].text = challenges[i].name;

@@ -766,6 +766,8 @@ public class PlayerInventory : ISerializable
 
 	public void MessageHandler(Dispatcher.Messages messageID, object data)
 	{
+		CheckMessageReset();
+
 		if (_messageCount.ContainsKey(messageID))
 		{
 			_messageCount[messageID] += 1;
@@ -777,7 +779,13 @@ public class PlayerInventory : ISerializable
 
 		_lastCountedMessage = DateTime.UtcNow;
 
-		foreach (ChallengeStorage.ChallengeData c in new[] { ChallengeStorage.Instance.GetEasyChallenge(), ChallengeStorage.Instance.GetMediumChallenge(), ChallengeStorage.Instance.GetHardChallenge() })
+		ChallengeStorage.ChallengeData[] challenges = new ChallengeStorage.ChallengeData[] {
+			ChallengeStorage.Instance.GetEasyChallenge(),
+			ChallengeStorage.Instance.GetMediumChallenge(),
+			ChallengeStorage.Instance.GetHardChallenge()
+		};
+
+		foreach (ChallengeStorage.ChallengeData c in challenges)
 		{
 			if (c.messageID == messageID && _messageCount[messageID] == c.count)
 				GiveReward(c);

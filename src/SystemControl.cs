@@ -76,8 +76,10 @@ public class SystemControl : MonoBehaviour {
 
 	void OnDestroy( )
 	{
-		doorBoard?.Quit( );
-		lightBoard?.Quit( );
+		if( doorBoard != null )
+			doorBoard.Quit( );
+		if( lightBoard != null )
+			lightBoard.Quit( );
 	}
 
 

@@ -37,6 +37,9 @@ public sealed class VersionDeserializationBinder : SerializationBinder
 	private static Type FindType(Assembly assembly, string name, bool ignoreCase)
 	{
 		Type type = assembly == null ? null : assembly.GetType(name, false, ignoreCase);
-		return type ?? Type.GetType(name, false, ignoreCase);
+		if (type == null)
+			type = Type.GetType(name, false, ignoreCase);
+
+		return type;
 	}
 }

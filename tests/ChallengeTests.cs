@@ -1,28 +1,12 @@
-#pragma warning disable SYSLIB0050
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ChallengeTests : Scene
+public class ChallengeTests : GameScene
 {
-	ChallengeStorage storage;
-
-	// The game is made first so that it goes away first, while the storage still names the messages.
-	PlayerInventory StartGame()
-	{
-		GameObject game = new GameObject("Game");
-		game.SetActive(false);
-		storage = Add<ChallengeStorage>("Challenges");
-		storage.dataFileName = Data("Challenges.csv");
-		storage.ImportData();
-		game.AddComponent<MobileGame>();
-		game.SetActive(true);
-		return MobileGame.Instance.playerInventory;
-	}
+	static ChallengeStorage.ChallengeData Easy { get { return ChallengeStorage.Instance.GetEasyChallenge(); } }
 
 	static void Send(ChallengeStorage.ChallengeData challenge, int times)
 	{
@@ -34,14 +18,13 @@ public class ChallengeTests : Scene
 	[Fact]
 	public void ChallengeMessagesPayTheRewardOnceAndTheScreenShowsTodaysProgress()
 	{
-		PlayerInventory inventory = StartGame();
-		ChallengeStorage.ChallengeData easy = storage.GetEasyChallenge();
+		ChallengeStorage.ChallengeData easy = Easy;
 		Send(easy, easy.count - 1);
-		Assert.Equal(0, inventory.Coins);
+		Assert.Equal(0, inv.Coins);
 		Send(easy, 1);
-		Assert.Equal(easy.rewardAmt, inventory.Coins);
+		Assert.Equal(easy.rewardAmt, inv.Coins);
 		Send(easy, 1);
-		Assert.Equal(easy.rewardAmt, inventory.Coins);
+		Assert.Equal(easy.rewardAmt, inv.Coins);
 
 		GameObject panel = new GameObject("Challenges");
 		panel.SetActive(false);
@@ -51,29 +34,28 @@ public class ChallengeTests : Scene
 		screen.challengeDescriptions = Texts();
 		screen.challengeProgress = Texts();
 		panel.SetActive(true);
-		ChallengeStorage.ChallengeData[] today = { easy, storage.GetMediumChallenge(), storage.GetHardChallenge() };
+		ChallengeStorage.ChallengeData[] today = { easy, ChallengeStorage.Instance.GetMediumChallenge(), ChallengeStorage.Instance.GetHardChallenge() };
 		Assert.Equal(today.Select(c => c.name), screen.challengeNames.Select(t => t.text));
 		Assert.Equal(today.Select(c => c.description), screen.challengeDescriptions.Select(t => t.text));
 		Assert.Equal(today.Select(c => (c.messageID == easy.messageID ? Math.Min(easy.count + 1, c.count) : 0) + "/" + c.count), screen.challengeProgress.Select(t => t.text));
 	}
 
 	[Fact]
-	public void CountsStopWithTheGameAreKeptForTodayAndClearedFromAnEarlierDayOnLoad()
+	public void CountsAreKeptForTodayAndThoseOfAnEarlierDayClearedOnLoadAndOnTheNextMessage()
 	{
-		PlayerInventory inventory = StartGame();
-		ChallengeStorage.ChallengeData easy = storage.GetEasyChallenge();
+		ChallengeStorage.ChallengeData easy = Easy;
 		Send(easy, 1);
 		Engine.Reset();
 		Send(easy, 1);
-		Assert.Equal(1, StartGame().GetAmountFinished(easy));
+		PlayerInventory today = StartGame();
+		Assert.Equal(1, today.GetAmountFinished(easy));
 
-		// The inventory's serialized form with every date it holds moved a day back.
-		SerializationInfo info = new SerializationInfo(typeof(PlayerInventory), new FormatterConverter());
-		inventory.GetObjectData(info, new StreamingContext());
-		SerializationInfo yesterday = new SerializationInfo(typeof(PlayerInventory), new FormatterConverter());
-		foreach (SerializationEntry e in info)
-			yesterday.AddValue(e.Name, e.Value is long date && date != 0 ? DateTime.FromBinary(date).AddDays(-1).ToBinary() : e.Value, e.ObjectType);
-		PlayerInventory.SaveData((PlayerInventory)Activator.CreateInstance(typeof(PlayerInventory), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { yesterday, new StreamingContext() }, null));
+		// A game left running past midnight: its counts are yesterday's when the next message comes.
+		PlayerInventory running = Aged(today, TimeSpan.FromDays(1));
+		running.MessageHandler(easy.messageID, null);
+		Assert.Equal(1, running.GetAmountFinished(easy));
+
+		PlayerInventory.SaveData(Aged(today, TimeSpan.FromDays(1)));
 		Engine.Reset();
 		Assert.Equal(0, StartGame().GetAmountFinished(easy));
 	}

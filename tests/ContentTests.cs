@@ -20,32 +20,14 @@ public class ContentTests : Scene
 	GameObject canvas;
 	AssetBundleLoadScreen screen;
 
-	// The world bundle's prefabs, carrying what SetupGame reads; the other names load as blanks.
 	public ContentTests()
 	{
-		Engine.Prefab("Cannon", Register("BaseTile").transform).AddComponent<Cannon>();
-		CameraLayout layout = Register("MobileCameraLayout").AddComponent<CameraLayout>();
-		layout.primaryCamera = layout.gameObject.AddComponent<Cinemachine.CinemachineVirtualCamera>();
-		GameObject water = Engine.Prefab("Water", Register("MobileBackgroundObjects").transform);
-		water.layer = LayerMask.NameToLayer("Water");
-		water.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Water"));
-		JackpotEnding jackpot = Register("JackpotCelebration").AddComponent<JackpotEnding>();
-		jackpot.fireWorksBase = jackpot.cameraSetup = Engine.Prefab("Fireworks", jackpot.transform);
-		jackpot.camera = jackpot.gameObject.AddComponent<Cinemachine.CinemachineVirtualCamera>();
-		jackpot.cubeMapMaterial = new Material(Shader.Find("Skybox"));
-	}
-
-	static GameObject Register(string name)
-	{
-		GameObject prefab = Engine.Prefab(name);
-		AssetBundle.RegisterAsset("world", name, prefab);
-		return prefab;
+		RegisterWorld();
 	}
 
 	public override void Dispose()
 	{
 		if (server != null) { server.Kill(); server.WaitForExit(); }
-		AssetBundle.ClearRegisteredAssets();
 		base.Dispose();
 	}
 
@@ -110,7 +92,7 @@ public class ContentTests : Scene
 	{
 		MobileGame game = MobileGame.Instance;
 		string[] roots = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.name).ToArray();
-		Assert.Equal(new[] { "Game(Clone)", "BaseTile(Clone)", "MobileCameraLayout(Clone)", "MobileBackgroundObjects(Clone)", "JackpotCelebration(Clone)", "BirdManager(Clone)", "InitialTileLayout(Clone)", "BackgroundTraffic(Clone)" }, roots);
+		Assert.Equal(new[] { "Challenges.csv", "Game(Clone)", "BaseTile(Clone)", "MobileCameraLayout(Clone)", "MobileBackgroundObjects(Clone)", "JackpotCelebration(Clone)", "BirdManager(Clone)", "InitialTileLayout(Clone)", "BackgroundTraffic(Clone)" }, roots);
 		Assert.Equal("BaseTile(Clone)", game.cannon.transform.parent.name);
 		Assert.Same(game.transform, game.cameraLayout.primaryCamera.Follow);
 		Assert.Equal("MobileBackgroundObjects(Clone)", JackpotEnding.Instance.waterRenderer.transform.parent.name);
@@ -119,6 +101,7 @@ public class ContentTests : Scene
 	void Boot(string url)
 	{
 		Engine.Reset();
+		Storage<ChallengeStorage>("Challenges.csv");
 		GameObject game = Engine.Prefab("Game");
 		MobileGame mobile = game.AddComponent<MobileGame>();
 		mobile.cannonSpawnPos = mobile.cameraSystemSpawnPos = mobile.bgObjsSpawnPos = mobile.jackpotSpawnPos = mobile.birdManagerSpawnPos = mobile.cameraTargetGroup = game.transform;

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using Cinemachine;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -20,6 +19,12 @@ public class FireTests : Scene
 	[Fact]
 	public void ShotSpendsAPointAndARestInATriggerPlaysTheCelebrationThenTheSummaryWithItsScoreInCoins()
 	{
+		Storage<ChallengeStorage>("Challenges.csv");
+		Cannon cannon = RegisterWorld();
+		cannon.spawnTf = Part("Muzzle", cannon.gameObject).transform;
+		cannon.spawnTf.gameObject.AddComponent<ProceduralPivotAnim>();
+		cannon.firePower = 20;
+		cannon.mode = ForceMode.VelocityChange;
 		GameObject p = Engine.Prefab("Scene");
 		p.AddComponent<ArcadeConfig>().configValues = new[] { new ArcadeConfig.ConfigValue { name = "AlleyValue", value = 10 },
 			new ArcadeConfig.ConfigValue { name = "BonusBuildingValue", value = 1000 }, new ArcadeConfig.ConfigValue { name = "RoofValue", value = 300 } };
@@ -32,8 +37,10 @@ public class FireTests : Scene
 		AssetBundleLoader loader = p.AddComponent<AssetBundleLoader>();
 		loader.baseURL = new Uri(Path.Combine(Root, "stubs", "content")).AbsoluteUri;
 		loader.version = "1";
-		loader.bundleNames = new[] { "carl" };
+		loader.bundleNames = new[] { "world", "carl" };
 		MobileGame game = p.AddComponent<MobileGame>();
+		game.cannonSpawnPos = game.cameraSystemSpawnPos = game.bgObjsSpawnPos = game.jackpotSpawnPos = game.birdManagerSpawnPos = game.cameraTargetGroup = p.transform;
+		game.primaryLight = p.AddComponent<Light>();
 		game.watchedNode = "Hips";
 		game.celebrationFXPrefab = Engine.Prefab("Confetti");
 		MobileCarlFactory factory = p.AddComponent<MobileCarlFactory>();
@@ -43,14 +50,6 @@ public class FireTests : Scene
 		hips.AddComponent<Rigidbody>();
 		hips.AddComponent<BoxCollider>();
 		factory.celebrationCarlPrefab = Engine.Prefab("Celebration");
-		GameObject cams = Part("Cameras", p);
-		game.cameraLayout = cams.AddComponent<CameraLayout>();
-		game.cameraLayout.primaryCamera = cams.AddComponent<CinemachineVirtualCamera>();
-		Cannon cannon = Part("Cannon", p).AddComponent<Cannon>();
-		cannon.spawnTf = Part("Muzzle", cannon.gameObject).transform;
-		cannon.spawnTf.gameObject.AddComponent<ProceduralPivotAnim>();
-		cannon.firePower = 20;
-		cannon.mode = ForceMode.VelocityChange;
 		GameObject roof = Part("Roof", p, 30);
 		roof.AddComponent<BoxCollider>().isTrigger = true;
 		roof.AddComponent<ScoringTrigger>().configName = "RoofValue";
@@ -63,7 +62,6 @@ public class FireTests : Scene
 
 		GameObject scene = Object.Instantiate(p);
 		game = scene.GetComponent<MobileGame>();
-		game.cannon = scene.GetComponentInChildren<Cannon>();
 		fire = scene.GetComponentInChildren<FireScreen>();
 		loader = scene.GetComponent<AssetBundleLoader>();
 		bool loaded = false, finished = false;
@@ -71,6 +69,7 @@ public class FireTests : Scene
 		loader.finishedHandler.AddListener(() => loaded = true);
 		loader.StartLoad();
 		for (Stopwatch clock = Stopwatch.StartNew(); !loaded && clock.Elapsed.TotalSeconds < 10; Thread.Sleep(1)) Engine.Frame();
+		game.SetupGame(); // as the load screen does once the content is there
 		Frames(30);
 		PlayerInventory inventory = game.playerInventory;
 		float energy = inventory.CurrentStamina;

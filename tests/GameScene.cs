@@ -1,4 +1,4 @@
-// Test helper: the mobile scene's game object with the player's inventory, storages importing their data files.
+// Test helper: the mobile scene's game object with the player's inventory and the challenges it counts.
 using System;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -10,15 +10,14 @@ public abstract class GameScene : Scene
 
 	protected GameScene()
 	{
-		inv = Add<MobileGame>("Game").playerInventory;
+		inv = StartGame();
 	}
 
-	protected static T Storage<T>(string file) where T : ImportableStorage
+	/// <summary>The challenges of the shared prefabs, then the mobile game, which loads the saved inventory.</summary>
+	protected static PlayerInventory StartGame()
 	{
-		T storage = Add<T>(file);
-		typeof(T).GetField("dataFileName").SetValue(storage, Data(file));
-		storage.ImportData();
-		return storage;
+		Storage<ChallengeStorage>("Challenges.csv");
+		return Add<MobileGame>("Game").playerInventory;
 	}
 
 	/// <summary>A component on an inactive object, to be given its fields before OnEnable.</summary>

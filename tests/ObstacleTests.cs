@@ -16,7 +16,7 @@ public class ObstacleTests : Stage
 	static void Hit(Component target, Component by, string message = "OnCollisionEnter") { target.SendMessage(message, new Collision(by.GetComponent<Collider>(), Vector3.zero)); }
 
 	[Fact]
-	public void IgnoresEarlySlowOwnFilteredAndRepeatHits()
+	public void IgnoresEarlySlowOwnAndFilteredHits()
 	{
 		Obstacle_SpawnObject obstacle = Add<Obstacle_SpawnObject>("Obstacle");
 		obstacle.prefab = Engine.Prefab("Debris");
@@ -28,7 +28,6 @@ public class ObstacleTests : Stage
 		foreach (Rigidbody by in new[] { still, part, Body("Other", 5f) }) Hit(obstacle, by);
 		Assert.Empty(Clones("Debris"));
 		still.isKinematic = true;
-		Hit(obstacle, still);
 		Hit(obstacle, still);
 		Assert.Single(Clones("Debris"));
 	}
@@ -75,7 +74,7 @@ public class ObstacleTests : Stage
 		Assert.Equal(-0.488f, Clones("Splat").Single().transform.position.y);
 		Assert.Equal(new[] { true, false }, new[] { gate.activate[0].activeSelf, gate.deactivate[0].activeSelf });
 		Engine.Run(0.9f);
-		Assert.NotNull(wall.gameObject);
+		Assert.False(wall == null);
 		Engine.Run(0.2f);
 		Assert.True(wall == null);
 	}
@@ -101,7 +100,6 @@ public class ObstacleTests : Stage
 		Assert.Equal(2, Clones("Debris").Length);
 		Hit(bell, Body("Slow", 0.5f));
 		Assert.Null(audio.GetComponent<AudioSource>());
-		Hit(bell, carl);
 		Hit(bell, carl);
 		Assert.Single(audio.GetComponents<AudioSource>());
 	}

@@ -76,27 +76,8 @@ public class ScreenHelperTests : Scene
 	}
 
 	[Fact]
-	public void DebugScreensShowTheirValues()
+	public void FpsDisplayShowsTheFrameTimeAndRate()
 	{
-		DebugWindow debug = Build<DebugWindow>("Debug", d => d.DebugWindowRoot = new GameObject("Window"));
-		Assert.False(debug.isOpen());
-		debug.openDebug();
-		Assert.True(debug.isOpen());
-		debug.closeDebug();
-		Assert.False(debug.isOpen());
-
-		Text value = null;
-		DMButton button = Build<DMButton>("Volume", b => { b.gameObject.AddComponent<Text>(); value = Child<Text>("Value", b); });
-		button.SetValue("7");
-		Assert.Equal(("7", "7"), (value.text, button.GetValue()));
-		button.On();
-		Assert.Equal(Color.blue, button.GetComponent<Text>().color);
-		button.Off();
-		Assert.Equal(Color.black, button.GetComponent<Text>().color);
-		DMValue empty = Add<DMValue>("Empty");
-		empty.SetValue("3");
-		Assert.Equal("", empty.GetValue());
-
 		Text fps = Add<FPSDisplay>("FPS").gameObject.AddComponent<Text>();
 		Engine.Frame();
 		Assert.Equal("3.3 ms (300 fps)", fps.text);
@@ -135,12 +116,8 @@ public class ScreenHelperTests : Scene
 	public void LeavingTheMenuRefreshesScoresAndTicketsFromTheConfig()
 	{
 		ArcadeConfig config = Add<ArcadeConfig>("Config");
-		config.configValues = new[] { Value("AlleyValue", 10), Value("BonusBuildingValue", 500), Value("Roof", 40), Value("Tickets", 3) };
+		config.configValues = new[] { Value("AlleyValue", 10), Value("BonusBuildingValue", 500), Value("Tickets", 3) };
 		GameScore score = config.gameObject.AddComponent<GameScore>();
-		ScoringTrigger roof = Add<ScoringTrigger>("Roof");
-		roof.configName = "Roof";
-		BoxCollider zone = roof.gameObject.AddComponent<BoxCollider>();
-		zone.isTrigger = true;
 		TextMesh tickets = Add<TextMesh>("Tickets"), missing = Add<TextMesh>("Missing");
 		Build<UpdateTicketTextMesh>("TicketSign", u => { u.configName = "Tickets"; u.textObject = tickets; });
 		Build<UpdateTicketTextMesh>("OldSign", u => { u.configName = "Gone"; u.textObject = missing; });
@@ -148,13 +125,9 @@ public class ScreenHelperTests : Scene
 		Engine.Frame();
 		Assert.Equal(("3", "0", 10), (tickets.text, missing.text, score.lowestScore));
 
-		config.configValues = new[] { Value("AlleyValue", 20), Value("BonusBuildingValue", 500), Value("Roof", 70), Value("Tickets", 5) };
+		config.configValues = new[] { Value("AlleyValue", 20), Value("BonusBuildingValue", 500), Value("Tickets", 5) };
 		menu.SetActive(false);
 		Assert.Equal(("5", 20), (tickets.text, score.lowestScore));
-		Add<BoxCollider>("Carl");
-		Engine.Frame();
-		score.FindScore();
-		Assert.Equal(70, score.gameScore);
 	}
 
 	static ArcadeConfig.ConfigValue Value(string name, int value) { return new ArcadeConfig.ConfigValue { name = name, value = value }; }

@@ -37,10 +37,10 @@ namespace UnityEngine
 			finally { s_CreatingAssets = false; }
 		}
 
-		/// <summary>Destroys the whole scene and resets time, input and the PlayerPrefs cache.</summary>
+		/// <summary>Destroys the whole scene, the newest objects first, and resets time, input and the PlayerPrefs cache.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject g in s_Roots.ToList()) DestroyNow(g);
+			foreach (GameObject g in Enumerable.Reverse(s_Roots.ToList())) DestroyNow(g);
 			s_Roots.Clear(); s_Coroutines.Clear(); s_Live.Clear(); s_PendingStart.Clear(); s_PendingDestroy.Clear();
 			Physics.s_Overlaps.Clear();
 			s_FixedAccumulator = 0f;
