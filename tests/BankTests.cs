@@ -22,8 +22,7 @@ public class BankTests : Scene
 		dialogs.yesButton = Add<Text>("Yes").gameObject.AddComponent<Button>();
 		dialogs.noButton = Add<Text>("No").gameObject.AddComponent<Button>();
 		root.SetActive(true);
-		Storage<ChallengeStorage>("Challenges.csv");
-		Add<MobileGame>("Game");
+		StartGame();
 	}
 
 	public override void Dispose()

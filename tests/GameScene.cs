@@ -13,13 +13,6 @@ public abstract class GameScene : Scene
 		inv = StartGame();
 	}
 
-	/// <summary>The challenges of the shared prefabs, then the mobile game, which loads the saved inventory.</summary>
-	protected static PlayerInventory StartGame()
-	{
-		Storage<ChallengeStorage>("Challenges.csv");
-		return Add<MobileGame>("Game").playerInventory;
-	}
-
 	/// <summary>A component on an inactive object, to be given its fields before OnEnable.</summary>
 	protected static T Inactive<T>(string name) where T : Component
 	{

@@ -31,8 +31,7 @@ public class LevelBuildTests : Scene
 	{
 		Add<GradualCreator>("Creator");
 		Add<GradualDestroyer>("Destroyer");
-		Storage<ChallengeStorage>("Challenges.csv");
-		Add<MobileGame>("Game");
+		StartGame();
 		PrefabGrabBag bag = Add<PrefabGrabBag>("Bag");
 		bag.prefabs.Add(AlleyPrefab("AlleyA"));
 		bag.prefabs.Add(AlleyPrefab("AlleyB"));

@@ -46,6 +46,13 @@ public abstract class Scene : IDisposable
 		return storage;
 	}
 
+	/// <summary>The challenges of the shared prefabs, then the mobile game, which loads the saved inventory.</summary>
+	protected static PlayerInventory StartGame()
+	{
+		Storage<ChallengeStorage>("Challenges.csv");
+		return Add<MobileGame>("Game").playerInventory;
+	}
+
 	/// <summary>The world bundle's prefabs, carrying what MobileGame.SetupGame reads; the other names load as blanks.</summary>
 	protected static Cannon RegisterWorld()
 	{
