@@ -478,8 +478,8 @@ public class AssetBundleLoader : MonoBehaviour
 
                     string contentLength = op.webRequest.GetResponseHeader ("Content-Length");
                     // Sizes add up from Content-Length, e.g. 1,000,000 and 500,000 bytes report
-                    // 1,500,000.
-                    totalSize += ulong.Parse (contentLength);
+                    // 1,500,000. A response without one adds nothing.
+                    totalSize += string.IsNullOrEmpty (contentLength) ? 0 : ulong.Parse (contentLength);
                 }
             }
         }

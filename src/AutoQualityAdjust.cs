@@ -79,9 +79,9 @@ public class AutoQualityAdjust : MonoBehaviour
 
         _spf.AddValue(Time.deltaTime);
 
-        // Avg averages Time.deltaTime values, so it is in seconds. Any frame that misses the
-        // threshold breaks the streak.
-        if(_spf.Avg <= frameTimeFloorMS)
+        // Avg averages Time.deltaTime values in seconds; the thresholds are in milliseconds. Any
+        // frame that misses the threshold breaks the streak.
+        if(_spf.Avg * 1000f >= frameTimeFloorMS)
         {
             ++_floorStreak;
 
@@ -91,6 +91,7 @@ public class AutoQualityAdjust : MonoBehaviour
                 // Clears both streaks and the average, so the next change needs a fresh run of
                 // frames at the new level.
                 ResetCheckValues();
+                return;
             }
         }
         else
@@ -98,7 +99,7 @@ public class AutoQualityAdjust : MonoBehaviour
             _floorStreak = 0;
         }
 
-        if(_spf.Avg >= frameTimeCielMS)
+        if(_spf.Avg * 1000f <= frameTimeCielMS)
         {
             ++_cielStreak;
 

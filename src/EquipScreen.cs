@@ -29,12 +29,14 @@ public class EquipScreen : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Rebuilds the list only while shown; otherwise OnEnable fills it with the stored category.
+	/// Rebuilds the list only while shown, removing the old category's buttons first; otherwise
+	/// OnEnable fills it with the stored category.
 	/// </summary>
 	public void SetCategory(InventoryCategory cat)
 	{
 		_category = cat;
 		if (gameObject.activeSelf) {
+			OnDisable();
 			Fill();
 		}
 	}

@@ -14,13 +14,15 @@ public class ItemButton : MonoBehaviour
 	public InventoryStorage.InventoryItem item;
 
 	/// <summary>
-	/// Owned items get equipped; unowned ones go through the buy flow.
+	/// Owned and default-unlocked items get equipped; other ones go through the buy flow.
 	/// </summary>
 	public void OnClicked()
 	{
 		PlayerInventory inv = MobileGame.Instance.playerInventory;
-		if (inv.HasInventoryItem (item.id)) {
+		if (inv.HasInventoryItem (item.id) || InventoryStorage.Instance.IsDefaultUnlocked(item)) {
 			if (!inv.IsItemEquipped (item.id)) {
+				// EquipItem takes only held items, so a default-unlocked one is held from now on.
+				inv.AddInventoryItem(item.id, false);
 				inv.EquipItem(item.id);
                 MobileGame.Instance.storeDisplay.DisplayConfiguration(null);
 			}

@@ -48,12 +48,18 @@ public class MobileCarlFactory : CarlFactory
 		Application.lowMemory += OnLowMemory;
 	}
 
+	private void OnDestroy()
+	{
+		Application.lowMemory -= OnLowMemory;
+	}
+
 	private void OnLowMemory()
 	{
 		//This might clear all resources, not just things we have shown
 		Resources.UnloadUnusedAssets();
 		//get rid of our bookkeeping in case someone tries to load something.
 		_loadedAssets.Clear ();
+		_loadedQueue.Clear ();
 	}
 
 	/// <summary>
@@ -69,6 +75,7 @@ public class MobileCarlFactory : CarlFactory
 			//probably not the most efficient way to do this, but whatever (this isn't like.. run 60 times a second)
 			var node = _loadedQueue.Find (name);
 			if (node != null) {
+				_loadedQueue.Remove (node);
 				_loadedQueue.AddLast (node);
 			}
 			return obj;
@@ -81,6 +88,7 @@ public class MobileCarlFactory : CarlFactory
 			obj = loadedAssets [0];
 			//register loaded item.
 			_loadedAssets.Add (name, obj);
+			_loadedQueue.AddLast (name);
 		} else {
 			Debug.LogWarning("Unable to load asset: " + name);
 			obj = null;

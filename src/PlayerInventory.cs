@@ -46,7 +46,10 @@ public class PlayerInventory : ISerializable
 
 		private void EquipNonSlottedItem(InventoryStorage.InventoryItem item)
 		{
-			nonSlottedItems.Add(item.id);
+			if (!nonSlottedItems.Contains(item.id))
+			{
+				nonSlottedItems.Add(item.id);
+			}
 		}
 
 		private void EquipItem(InventoryStorage.InventoryItem item)

@@ -4,13 +4,33 @@ using System.Runtime.Serialization;
 
 /// <summary>
 /// Binds saved type names to this build's types whatever assembly version (or game assembly
-/// name) wrote them, so saves of earlier builds still load.
+/// name) wrote them, so saves of earlier builds still load. Only the types a save holds are bound;
+/// any other name is refused.
 /// </summary>
 public sealed class VersionDeserializationBinder : SerializationBinder
 {
 	public override Type BindToType(string assemblyName, string typeName)
 	{
-		return Type.GetType(typeName + ", " + assemblyName, FindAssembly, FindType, false);
+		Type type = Type.GetType(typeName + ", " + assemblyName, FindAssembly, FindType, false);
+		if (!IsSaved(type))
+			throw new SerializationException("Not a type of the save: " + typeName);
+
+		return type;
+	}
+
+	/// <summary>
+	/// The inventory, its values and the generic collections that hold them.
+	/// </summary>
+	private static bool IsSaved(Type type)
+	{
+		if (type == null)
+			return false;
+		if (type.IsArray)
+			return IsSaved(type.GetElementType());
+		if (type.IsGenericType)
+			return type.Namespace == "System.Collections.Generic" && Array.TrueForAll(type.GetGenericArguments(), IsSaved);
+
+		return type == typeof(PlayerInventory) || type == typeof(Dispatcher.Messages) || type == typeof(string) || type == typeof(int);
 	}
 
 	/// <summary>

@@ -86,6 +86,12 @@ public class ContentTests : Scene
 		Assert.Equal("Cannot connect to destination host", screen.errorText.text);
 		Assert.True(screen.errorSkipButton.activeSelf);
 		Assert.False(screen.errorExitButton.activeSelf);
+
+		Boot(Serve(copy, true));
+		Until(() => screen.asking.activeSelf);
+		Assert.Equal("0 bytes to download", screen.amountText.text);
+		screen.StartDownloading();
+		Until(() => canvas == null);
 	}
 
 	void AssertWorldSetUp()
@@ -145,10 +151,19 @@ public class ContentTests : Scene
 		return port;
 	}
 
-	string Serve(string directory)
+	// Leaves Content-Length out of its HEAD answers, as a chunked or compressed answer does.
+	const string WithoutLength = "import functools, sys, http.server as s\n"
+		+ "class H(s.SimpleHTTPRequestHandler):\n"
+		+ "  def send_header(self, k, v):\n"
+		+ "    if self.command != 'HEAD' or k != 'Content-Length': super().send_header(k, v)\n"
+		+ "s.ThreadingHTTPServer(('127.0.0.1', int(sys.argv[1])), functools.partial(H, directory=sys.argv[2])).serve_forever()";
+
+	string Serve(string directory, bool withoutLength = false)
 	{
 		int port = FreePort();
-		server = Process.Start(new ProcessStartInfo("python3") { ArgumentList = { "-m", "http.server", port.ToString(), "--bind", "127.0.0.1", "--directory", directory }, RedirectStandardOutput = true, RedirectStandardError = true });
+		if (server != null) server.Kill();
+		string[] args = withoutLength ? new[] { "-c", WithoutLength, port.ToString(), directory } : new[] { "-m", "http.server", port.ToString(), "--bind", "127.0.0.1", "--directory", directory };
+		server = Process.Start(new ProcessStartInfo("python3", args) { RedirectStandardOutput = true, RedirectStandardError = true });
 		server.BeginOutputReadLine();
 		server.BeginErrorReadLine();
 		Until(() =>

@@ -37,12 +37,15 @@ public class QualityTests : Scene
 	{
 		QualitySettings.SetQualityLevel(2);
 		AutoQualityAdjust adjust = Add<AutoQualityAdjust>("Quality");
+		Frames(30); // 33 ms frames are neither slower than 600 ms nor faster than 16 ms
+		Assert.Equal(2, QualitySettings.GetQualityLevel());
+		adjust.frameTimeFloorMS = 30f;
 		Frames(9);
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
 		Engine.Frame();
 		Assert.Equal(1, QualitySettings.GetQualityLevel());
-		adjust.frameTimeFloorMS = 0.01f;
-		adjust.frameTimeCielMS = 0.02f;
+		adjust.frameTimeFloorMS = 600f;
+		adjust.frameTimeCielMS = 40f;
 		Frames(19);
 		Assert.Equal(1, QualitySettings.GetQualityLevel());
 		Engine.Frame();

@@ -1,3 +1,8 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
@@ -19,5 +24,12 @@ public class SavedProgressTests : Scene
 		Assert.Equal(7, loaded.Bucks);
 		Assert.True(loaded.HasInventoryItem("gloves_boxing"));
 		Assert.Equal(inventory.CurrentStamina, loaded.CurrentStamina);
+
+		// A save that names any other type is refused before that type is built.
+		MemoryStream other = new MemoryStream();
+		new BinaryFormatter().Serialize(other, new Version(1, 2));
+		string key = (string)typeof(PlayerInventory).GetField("FILE_NAME", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		PlayerPrefs.SetString(key, Convert.ToBase64String(other.ToArray()));
+		Assert.Throws<SerializationException>(() => PlayerInventory.LoadData());
 	}
 }

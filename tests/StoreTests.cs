@@ -90,6 +90,17 @@ public class StoreTests : GameScene
 		Assert.False(inv.IsItemEquipped("head_propeller"));
 		Assert.Equal(1000, inv.Coins);
 		Assert.Null(GameObject.Find("Carl(Clone)/Root/Head/PropellerHat(Clone)"));
+
+		items.GetItem("head_cap").requiredLevel = 2;
+		click("head_cap");
+		Assert.False(dialogs.dialog.activeSelf);
+		Assert.True(inv.IsItemEquipped("head_cap"));
+
+		inv.AddInventoryItem("hero_cape");
+		inv.EquipItem("hero_cape");
+		inv.EquipItem("hero_cape");
+		inv.UnequipItem("hero_cape");
+		Assert.False(inv.IsItemEquipped("hero_cape"));
 	}
 
 	[Fact]
@@ -102,7 +113,6 @@ public class StoreTests : GameScene
 		screen.contentTf = screen.transform;
 		Func<InventoryCategory, string> list = category =>
 		{
-			screen.gameObject.SetActive(false);
 			screen.SetCategory(category);
 			screen.gameObject.SetActive(true);
 			return string.Join(", ", screen.GetComponentsInChildren<ItemButton>().Select(b =>
