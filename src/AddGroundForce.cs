@@ -53,9 +53,9 @@ public class AddGroundForce : MonoBehaviour {
 			convertedQuat = Quaternion.Euler(0.0f, Random.Range(0.0f, 360.0f), 0.0f);
 
 
-			// Outside the paved x range the landing is on grass, which uses the divot prefab's own
+			// Inside the grass x range the landing is on grass, which uses the divot prefab's own
 			// rotation rather than a random spin.
-			if (instantiatePos.x < MinGrass_X || instantiatePos.x > MaxGrss_X)
+			if (instantiatePos.x >= MinGrass_X && instantiatePos.x <= MaxGrss_X)
 			{
 				crackedGround = Instantiate(divotGrassGroundPrefab, instantiatePos, divotGrassGroundPrefab.transform.rotation) as GameObject;
 			}

@@ -193,8 +193,8 @@ public class Alley : MonoBehaviour
 					isValid = false;
 				}
 
-				// A config may only sit above its minHeight, never on it.
-				if (isValid && floor <= floorConfigs[i].minHeight)
+				// A config may sit on its minHeight or above it.
+				if (isValid && floor < floorConfigs[i].minHeight)
 				{
 					isValid = false;
 				}

@@ -56,7 +56,7 @@ public class Cannon : MonoBehaviour
 
         if (particleEffect != null)
         {
-            particleEffect.SetActive(true);
+            cannonParticles.SetActive(true);
         }
 
         victim = CarlFactory.Instance.CreateACarl(CarlFactory.CarlType.RagDoll, spawnTf.position, spawnTf.rotation);

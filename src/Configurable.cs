@@ -50,6 +50,7 @@ public class Configurable : ConfigurableObject {
         CleanConfiguration();
         
         ConfigEntry entry = ConfigEntry.ChooseConfigEntry(entries);
+        if (entry == null) return;
         // Each axis is drawn separately between its min and max. Equal bounds give a fixed angle.
         Vector3 rotation = new Vector3(Random.Range(entry.minRot.x, entry.maxRot.x), 
             Random.Range(entry.minRot.y, entry.maxRot.y), 

@@ -8,14 +8,14 @@ public class DestroyDelay : MonoBehaviour
 
 	void Awake() 
 	{
-		// Counts from Awake; only this component is removed, not the GameObject.
+		// Counts from Awake; the whole GameObject is destroyed.
 		StartCoroutine(delayThenDestroy());
 	}
 
 	private IEnumerator delayThenDestroy() 
 	{
 		yield return new WaitForSeconds(secondsToDelay);
-		Destroy(this);
+		Destroy(gameObject);
 	}
 
 }

@@ -19,6 +19,10 @@ public class MoveTicketArrows : MonoBehaviour {
   private Vector3 targetPos;
   private float speed;
 
+  // the running move and fade, stopped when a new move starts
+  private Coroutine moving;
+  private Coroutine fading;
+
   // tells us whether to fade out the arrows when they reach their ends
   private bool fadeArrowTargets;
   
@@ -46,33 +50,31 @@ public class MoveTicketArrows : MonoBehaviour {
     
   public void moveObjectDown( bool _fade = false )
   {
-    // StopCoroutine on a new enumerator does not stop the running one, so two moves called close
-    // together can both run.
-    StopCoroutine(moveObject());
+    // The running move and its fade stop, so two moves called close together never both run.
+    if(moving != null) StopCoroutine(moving);
     targetPos.y = objectPositionDown;
     speed = moveDownSpeed;
     fadeArrowTargets = _fade;
-    StartCoroutine(moveObject());
+    moving = StartCoroutine(moveObject());
   }
   
   public void moveObjectUp( bool _fade = false )
   {
-    StopCoroutine(moveObject());
+    if(moving != null) StopCoroutine(moving);
     targetPos.y = objectPositionUp;
     speed = moveUpSpeed;
     fadeArrowTargets = _fade;
-    StartCoroutine(moveObject());
+    moving = StartCoroutine(moveObject());
   }
   
   IEnumerator moveObject()
   {
-    // The fade is started but never stopped, so an earlier fade can still be writing alpha at the
-    // same time.
+    if(fading != null) StopCoroutine(fading);
     if(fadeArrowTargets) {
-      StartCoroutine(fadeOutArrows());
+      fading = StartCoroutine(fadeOutArrows());
     }
     else {
-      StartCoroutine(fadeInArrows());
+      fading = StartCoroutine(fadeInArrows());
     }
 
     // Lerp by speed*deltaTime eases toward the target and then snaps once within closeEnough; a

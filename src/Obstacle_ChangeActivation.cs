@@ -12,14 +12,14 @@ public class Obstacle_ChangeActivation : Obstacle_Base {
 	}
 
 	public override void OnTriggered(GameObject other) {
-		base.OnTriggered(other);
-
 		Rigidbody rb = other.GetComponent<Rigidbody>();
 		if (rb != null) {
-			// Kinematic or slow hitters (0.1 units per second or less) change nothing, yet
-			// base.OnTriggered has already blocked further hits.
+			// Kinematic or slow hitters (0.1 units per second or less) change nothing and leave
+			// later hits armed.
 			if (rb.isKinematic || rb.velocity.sqrMagnitude <= 0.1f * 0.1f) { return; }
 		}
+
+		base.OnTriggered(other);
 
 		SetAll(activate, deactivate);
 	}

@@ -77,17 +77,6 @@ public class Obstacle_GradualJointWeaken : Obstacle_Base {
 						Destroy(_connectedJoints[i].joint);
 						_connectedJoints[i].joint = null;
 						OnJointBreak(0);
-					}
-
-					numLivingJoints++;
-					if (_connectedJoints[i].joint == null) { continue; }
-					_connectedJoints[i].joint.breakForce -= Random.Range(weakenMin, weakenMax);
-					_connectedJoints[i].joint.breakTorque -= Random.Range(weakenMin, weakenMax);
-
-					if (_connectedJoints[i].joint.breakForce <= 0 || _connectedJoints[i].joint.breakTorque <= 0) {
-						Destroy(_connectedJoints[i].joint);
-						_connectedJoints[i].joint = null;
-						OnJointBreak(0);
 						if (_rb != null) {
 							_rb.AddForceAtPosition(_connectedJoints[i].connectedBody.transform.forward * nudgeForce, _connectedJoints[i].connectedBody.transform.position); 
 						}

@@ -11,8 +11,11 @@ public class Obstacle_SpawnDecal : Obstacle_Base {
 
 		if (prefab == null) { return; }
 
-		// Uses the prefab's own rotation.
+		// Uses the prefab's own rotation, turned at random about its z axis when randomRotation_Z is set.
 		Quaternion inheritanceRotation = prefab.transform.rotation;
+		if (randomRotation_Z) {
+			inheritanceRotation *= Quaternion.Euler(0f, 0f, Random.Range(0f, 360f));
+		}
 		Vector3 position = this.transform.position;
 
 		if (useRandomOffset) {

@@ -16,9 +16,9 @@ public class SetPhysicsCenterOfMass : MonoBehaviour
 			return;
 
 		Vector3 vec = newCenterVec;
-		// A set target overrides newCenterVec with its offset from this object's position.
+		// A set target overrides newCenterVec with its position in this object's local space.
 		if(newCenterTf != null)
-			vec = newCenterTf.position - transform.position;
+			vec = transform.InverseTransformPoint(newCenterTf.position);
 
 		rb.centerOfMass = vec;
 	}

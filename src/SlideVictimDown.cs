@@ -30,10 +30,7 @@ public class SlideVictimDown : MonoBehaviour
                 if (spawnLensCrack)
                 {
                     Vector3 pos = other.gameObject.transform.position;
-                    Quaternion rot = Quaternion.identity;
-                    // Setting the raw z component does not rotate by degrees; the quaternion stays
-                    // non-normalised.
-                    rot.z = Random.Range(0f, 360f);
+                    Quaternion rot = Quaternion.Euler(0f, 0f, Random.Range(0f, 360f));
                     pos.z -= 0.2f;
 
                     // Only one crack can show at a time; a new one is allowed 8 seconds later or

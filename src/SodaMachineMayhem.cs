@@ -26,8 +26,8 @@ public class SodaMachineMayhem : MonoBehaviour
         GameObject can = null;
         Rigidbody rb = null;
 
-        // The test is <=, so 13 cans spawn, 0.5 s apart.
-        while(cansDispensed <= TotalCansToDispense)
+        // TotalCansToDispense cans spawn, 0.5 s apart.
+        while(cansDispensed < TotalCansToDispense)
         {
             can = Instantiate(sodaCan, this.transform.position, this.transform.rotation);
 

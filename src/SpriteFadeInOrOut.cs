@@ -9,7 +9,7 @@ public class SpriteFadeInOrOut : MonoBehaviour {
     private SpriteRenderer imageSR;
     private Color adjustedAlpha;
   
-    void Start () {
+    void Awake () {
         imageSR = gameObject.GetComponent<SpriteRenderer>();
 
         if (imageSR == null) {
@@ -21,7 +21,7 @@ public class SpriteFadeInOrOut : MonoBehaviour {
     }
 
     /// <summary>
-    /// OnEnable runs before Start, so on the first enable imageSR is still null and this returns.
+    /// Awake has cached the renderer, so the first enable fades too.
     /// </summary>
     void OnEnable () {
         if (imageSR == null) return;

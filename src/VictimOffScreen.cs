@@ -76,6 +76,10 @@ public class VictimOffScreen : MonoBehaviour
 					arrowSprite.SetActive(false);
 				}
 			}
+			else
+			{
+				clearDelay = 0.0f;
+			}
 		}
 	}
 }

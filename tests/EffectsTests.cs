@@ -37,7 +37,7 @@ public class EffectsTests : Scene
 		Assert.True(fx != null && decal.GetComponent<DestroyDelay>() != null);
 		Engine.Run(0.5f);
 		Assert.True(fx == null);
-		Assert.True(decal != null && decal.GetComponent<DestroyDelay>() == null);
+		Assert.True(decal == null);
 	}
 
 	[Fact]

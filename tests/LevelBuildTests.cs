@@ -15,15 +15,16 @@ public class LevelBuildTests : Scene
 		Assert.Equal(first, second);
 		Assert.Contains(first, s => s.Contains("(Clone)/Prop"));
 
-		int placed = 0;
+		int placed = 0, ground = 0;
 		foreach (Building b in Object.FindObjectsOfType<Building>())
 			foreach (Transform[] side in new[] { b.leftFloorPos, b.rightFloorPos })
 				for (int i = 0; i < side.Length; i++)
 				{
 					placed += side[i].childCount;
 					if (i > 0) Assert.Equal(0, Filter(side[i - 1]) & Filter(side[i]));
+					else ground += side[i].childCount;
 				}
-		Assert.True(placed > 8);
+		Assert.True(placed > 8 && ground > 0);
 	}
 
 	// One start of the game: the scene, then one rebuild from the player's saved seed.
@@ -77,7 +78,7 @@ public class LevelBuildTests : Scene
 	{
 		Alley alley = AddPrefab<Alley>(name);
 		alley.groundPrefabs = new[] { Entry(Ground("Paved")), Entry(Ground("Dirt")) };
-		alley.floorConfigs = new[] { 1, 2, 3 }.Select(f => new Floor { prefab = Engine.Prefab(f.ToString()), filterType = (Floor.AlleyConfigType)f, minHeight = -1 }).ToArray();
+		alley.floorConfigs = new[] { 1, 2, 3 }.Select(f => new Floor { prefab = Engine.Prefab(f.ToString()), filterType = (Floor.AlleyConfigType)f }).ToArray();
 		return alley.gameObject;
 	}
 

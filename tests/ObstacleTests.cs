@@ -43,6 +43,9 @@ public class ObstacleTests : Stage
 		push.localForce = Vector3.up;
 		Obstacle_ActivateRigidbody box = Add<Obstacle_ActivateRigidbody>("Box");
 		Rigidbody boxBody = box.gameObject.AddComponent<Rigidbody>();
+		SetPhysicsCenterOfMass center = box.gameObject.AddComponent<SetPhysicsCenterOfMass>();
+		center.newCenterTf = Point(1, 0, 0);
+		box.transform.rotation = Quaternion.Euler(0, 90, 0);
 		Obstacle_SetAllNonKinematic pile = Add<Obstacle_SetAllNonKinematic>("Pile");
 		pile.gameObject.AddComponent<Obstacle_ApplyHorizForceToSelf>().mode = ForceMode.VelocityChange;
 		Rigidbody kicked = pile.gameObject.AddComponent<Rigidbody>();
@@ -64,8 +67,12 @@ public class ObstacleTests : Stage
 		gate.activate = new[] { new GameObject("Open") };
 		gate.deactivate = new[] { new GameObject("Shut") };
 		gate.gameObject.SetActive(true);
+		Rigidbody parked = Body("Parked", 0f);
+		parked.isKinematic = true;
 		Engine.Frame();
 		Assert.True(boxBody.isKinematic);
+		Near(new Vector3(0, 0, 1), boxBody.centerOfMass);
+		Hit(gate, parked);
 		foreach (Obstacle_Base o in new Obstacle_Base[] { push, box, pile, sign, door, decal, wall, gate }) { Hit(o, carl); Hit(o, carl); }
 		Near(new Vector3(5, 2, 0), carl.velocity);
 		Near(new Vector3(10, 0, 0), kicked.velocity);
@@ -117,7 +124,7 @@ public class ObstacleTests : Stage
 		station.mode = ForceMode.VelocityChange;
 		Obstacle_GradualJointWeaken lamp = Add<Obstacle_GradualJointWeaken>("Lamp");
 		lamp.gameObject.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeAll;
-		lamp.jointStrengthSet = 1f;
+		lamp.jointStrengthSet = lamp.weakenMinPerSec = 1f;
 		lamp.breakFXPrefab = Engine.Prefab("Dust");
 		for (int i = 0; i < 2; i++) lamp.gameObject.AddComponent<CharacterJoint>().connectedBody = Body("Pole", 0f);
 		Engine.Frame();
@@ -125,7 +132,9 @@ public class ObstacleTests : Stage
 		Hit(lamp, limb);
 		Assert.False(carl.gameObject.activeSelf);
 		Assert.Single(Clones("Sparks"));
-		Engine.Run(1.1f);
+		Engine.Run(0.5f);
+		Assert.Equal(2, lamp.GetComponents<Joint>().Length);
+		Engine.Run(0.6f);
 		Assert.True(carl.gameObject.activeSelf);
 		Assert.Empty(Clones("Sparks"));
 		Near(new Vector3(5.707f, 0.707f, 0), carl.velocity);
@@ -141,8 +150,9 @@ public class ObstacleTests : Stage
 		Random.InitState(9);
 		Rigidbody root = Body("Root", 5f), crate = Body("Crate", 0f);
 		root.tag = "Player";
-		AddGroundForce ground = Add<AddGroundForce>("Ground");
-		ground.crackedGroundPrefab = Engine.Prefab("Cracked");
+		AddGroundForce ground = Add<AddGroundForce>("Ground"), street = Add<AddGroundForce>("Street");
+		ground.crackedGroundPrefab = street.crackedGroundPrefab = Engine.Prefab("Cracked");
+		ground.divotGrassGroundPrefab = street.divotGrassGroundPrefab = Engine.Prefab("Divot");
 		SlideVictimDown lens = Add<SlideVictimDown>("Lens");
 		lens.crackedLensPrefab = Engine.Prefab("Crack");
 		SpawnOnImpact dent = Add<SpawnOnImpact>("Dent");
@@ -152,8 +162,12 @@ public class ObstacleTests : Stage
 		vase.tag = "Player";
 		vase.prefab = Engine.Prefab("Shards");
 		Engine.Frame();
+		root.position = new Vector3(60f, 0f, 0f);
+		Hit(street, root);
+		root.position = Vector3.zero;
 		foreach (Component c in new Component[] { ground, ground, lens, lens, dent, vase }) Hit(c, root);
-		Assert.Equal(-0.49f, Clones("Cracked").Single().transform.position.y);
+		Assert.Equal(-0.49f, Clones("Divot").Single().transform.position.y);
+		Assert.Equal(60f, Clones("Cracked").Single().transform.position.x);
 		Assert.True(crate.velocity.y > 0f && root.isKinematic && root.velocity == Vector3.zero);
 		Assert.Single(Clones("Crack"));
 		Assert.Empty(Clones("Mark"));

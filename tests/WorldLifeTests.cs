@@ -136,7 +136,7 @@ public class WorldLifeTests : Stage
 	}
 
 	[Fact]
-	public void SodaMachineThrowsThirteenCans()
+	public void SodaMachineThrowsTwelveCans()
 	{
 		GameObject can = Engine.Prefab("Can");
 		can.AddComponent<Rigidbody>();
@@ -148,7 +148,7 @@ public class WorldLifeTests : Stage
 		machine.transform.rotation = Quaternion.Euler(0, 90, 0);
 		Engine.Run(10f);
 		Rigidbody[] cans = Object.FindObjectsOfType<Rigidbody>();
-		Assert.Equal(13, cans.Length);
+		Assert.Equal(12, cans.Length);
 		Assert.All(cans, c => Near(new Vector3(2, 0, 0), c.velocity));
 	}
 
@@ -168,13 +168,12 @@ public class WorldLifeTests : Stage
 	[Fact]
 	public void SpriteFadesOutOrIn()
 	{
-		SpriteFadeInOrOut fade = Add<SpriteFadeInOrOut>("Sprite");
-		SpriteRenderer sprite = fade.gameObject.AddComponent<SpriteRenderer>();
+		SpriteRenderer sprite = Off<SpriteRenderer>("Sprite");
+		SpriteFadeInOrOut fade = sprite.gameObject.AddComponent<SpriteFadeInOrOut>();
 		fade.fadeOutDelay = 1f;
 		fade.flipFlop = true;
 		for (int i = 0; i < 2; i++)
 		{
-			Engine.Frame();
 			fade.gameObject.SetActive(false);
 			fade.gameObject.SetActive(true);
 			Engine.Run(0.5f);
@@ -221,5 +220,9 @@ public class WorldLifeTests : Stage
 		Engine.Run(4f);
 		Assert.True(control.bonusArrow.activeSelf);
 		Assert.Equal(new[] { 0f, 1f, 15f, 1f }, Look(buildings, alleys));
+		buildings.moveObjectDown(true);
+		buildings.moveObjectUp();
+		Engine.Run(4f);
+		Assert.Equal(new[] { 15f, 1f }, Look(buildings));
 	}
 }
