@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System.Threading;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 /// <summary>
 /// Talks to one door board through its device file on a background thread. Queued commands go out
@@ -45,7 +46,8 @@ public class DoorboardControl
 	Thread doorBoardThread;
 	bool doorBoardThreadQuit;
 	short[] doorBoardResponse;
-	Queue<doorBoardSendPacket> sendPacketQueue;
+	// Filled by the game thread and emptied by the board thread.
+	ConcurrentQueue<doorBoardSendPacket> sendPacketQueue;
 	bool writeSuccessful;
 	
 	FileStream fs;
@@ -61,13 +63,9 @@ public class DoorboardControl
 
 	public void Init( int doorNumberInit )
 	{
-		sendPacketQueue = new Queue<doorBoardSendPacket>();
+		sendPacketQueue = new ConcurrentQueue<doorBoardSendPacket>();
 		setDoorNumber( doorNumberInit );
 		doorBoardThreadQuit = false;
-
-		// initialize board
-		doorBoardThread = new Thread( doorBoardThreadFunction );
-		doorBoardThread.Start();
 
 		// Holds the last response read. Every entry starts at zero, so the version reads as not
 		// found and all input bits read clear until a read succeeds.
@@ -78,6 +76,9 @@ public class DoorboardControl
 
 		writeSuccessful = false;
 
+		// initialize board, once the response array is there for it to read into
+		doorBoardThread = new Thread( doorBoardThreadFunction );
+		doorBoardThread.Start();
 	}
 	
 	void open()
@@ -200,9 +201,7 @@ public class DoorboardControl
 		doorBoardSendPacket newPacket;
 
 		// The default packet is all zeros, which is status_command.
-		if( sendPacketQueue.Count > 0 )
-			newPacket = sendPacketQueue.Dequeue();
-		else
+		if( !sendPacketQueue.TryDequeue( out newPacket ) )
 			newPacket = new doorBoardSendPacket(); // status command
 
 		return newPacket; 

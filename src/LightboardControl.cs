@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System.Threading;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 /// <summary>
 /// Uses the same queued, threaded exchange as the door board, on the plunger device. Light state
@@ -14,7 +15,8 @@ public class LightboardControl
 	Thread lightBoardThread;
 	bool lightBoardThreadQuit;
 	short[] lightBoardResponse;
-	Queue<lightBoardSendPacket> sendPacketQueue;
+	// Filled by the game thread and emptied by the board thread.
+	ConcurrentQueue<lightBoardSendPacket> sendPacketQueue;
 	bool writeSuccessful;
 	
 	FileStream fs;
@@ -66,13 +68,9 @@ public class LightboardControl
 	
 	public void Init( )
 	{
-		sendPacketQueue = new Queue<lightBoardSendPacket>();
+		sendPacketQueue = new ConcurrentQueue<lightBoardSendPacket>();
 		lightUdevFilename = "/dev/CCPlunger";
 		lightBoardThreadQuit = false;
-
-		// initialize board
-		lightBoardThread = new Thread( lightBoardThreadFunction );
-		lightBoardThread.Start();
 
 		lightBoardResponse = new short [(int)lightBoardResponsePacket.MaxResponses];
         
@@ -81,6 +79,9 @@ public class LightboardControl
 
 		writeSuccessful = false;
 
+		// initialize board, once the response array is there for it to read into
+		lightBoardThread = new Thread( lightBoardThreadFunction );
+		lightBoardThread.Start();
 	}
 	
 	void open()
@@ -179,9 +180,7 @@ public class LightboardControl
 	{ 
 		lightBoardSendPacket newPacket;
 
-		if( sendPacketQueue.Count > 0 )
-			newPacket = sendPacketQueue.Dequeue();
-		else
+		if( !sendPacketQueue.TryDequeue( out newPacket ) )
 			newPacket = new lightBoardSendPacket(); // status command
 
 		return newPacket; 

@@ -13,12 +13,13 @@ public class TestPulse : MonoBehaviour
 	
 	public void RunPulse()
 	{
-		button.SetActive(false);
-		
-		// int.Parse throws on empty or non-numeric input, which would leave the button hidden.
+		// int.Parse throws on empty or non-numeric input before the button is hidden, so it stays
+		// shown for another try.
 		int start = int.Parse(startInput.text);
 		int end = int.Parse(endInput.text);
 		int time = int.Parse(timeInput.text);
+		
+		button.SetActive(false);
 		
 		// Counting direction follows the inputs: up when end exceeds start, otherwise down,
 		// including when they are equal.
