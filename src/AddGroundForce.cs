@@ -57,12 +57,12 @@ public class AddGroundForce : MonoBehaviour {
 			// rotation rather than a random spin.
 			if (instantiatePos.x >= MinGrass_X && instantiatePos.x <= MaxGrss_X)
 			{
-				crackedGround = Instantiate(divotGrassGroundPrefab, instantiatePos, divotGrassGroundPrefab.transform.rotation) as GameObject;
+				crackedGround = Instantiate(divotGrassGroundPrefab, instantiatePos, divotGrassGroundPrefab.transform.rotation);
 			}
 			else
 			{
 				//instantiate with a random rotation
-				crackedGround = Instantiate(crackedGroundPrefab, instantiatePos, convertedQuat) as GameObject;
+				crackedGround = Instantiate(crackedGroundPrefab, instantiatePos, convertedQuat);
 			}
 			
 			//Only knock off other objects when enabled

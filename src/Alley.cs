@@ -99,7 +99,7 @@ public class Alley : MonoBehaviour
 		GameObject ground = groundEntry == null ? null : groundEntry.prefab;
 		if (ground != null)
 		{
-			instance = Instantiate(ground, transform) as GameObject;
+			instance = Instantiate(ground, transform);
 			ConfigurableObject[] configurables = instance.GetComponentsInChildren<ConfigurableObject>();
 			foreach (ConfigurableObject configurable in configurables)
 			{
@@ -253,7 +253,7 @@ public class Alley : MonoBehaviour
 			AlleyConfigEntry entry = Utils.RoulletteSelection(floorConfigs, GetConfigEntryWeight);
 			if (entry != null && entry.prefab != null)
 			{
-				instance = Instantiate(entry.prefab, floors[column, floor].tf) as GameObject;
+				instance = Instantiate(entry.prefab, floors[column, floor].tf);
 				instance.transform.localPosition = Vector3.zero;
 				instance.transform.localRotation = Quaternion.identity;
 				instance.transform.localScale = Vector3.one;

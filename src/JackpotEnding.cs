@@ -129,7 +129,7 @@ public class JackpotEnding : MonoBehaviour
         // that gravity brings the arc back to its start height after minMoveTime. Example:
         // minMoveTime 0.5 with gravity -9.81 gives 2.45 up.
         Vector3 velocity = (endPos - startPos) / ((float)moveTime);
-        velocity.y = (float)minMoveTime * -(Physics.gravity.y) / 2f;
+        velocity.y = minMoveTime * -(Physics.gravity.y) / 2f;
         // The particles start at the target height, so the arc rises and lands level with endPos.
         startPos.y = endPos.y;
 

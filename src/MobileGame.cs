@@ -324,7 +324,7 @@ public class MobileGame : MonoBehaviour {
     /// Needs a live watched body, so callers take this point before DestroyWatchedRB.
     /// </summary>
     Vector3 GetRestPoint() {
-        return _watchedRB.position + Vector3.down * 0.1f; ;
+        return _watchedRB.position + Vector3.down * 0.1f;
     }
 
     /// <summary>

@@ -8,9 +8,8 @@ public class Obstacle_SpawnObject : Obstacle_Base {
 		base.OnTriggered(other);
 
 		if (prefab == null) { return; }
-		GameObject o;
 		// Falls back to this object's transform when no spawn point is set.
 		Transform source = spawnTf != null ? spawnTf : transform;
-		o = Instantiate(prefab, source.position, source.rotation) as GameObject;
+		Instantiate(prefab, source.position, source.rotation);
 	}
 }

@@ -31,7 +31,7 @@ public class Obstacle_Substation : Obstacle_Base {
 		_hittingObj = other;
 		other.SetActive(false);
 		// Spawned at a fixed 180 degree rotation about y.
-		_tempObj = Instantiate(spawnPrefab, parentTf.position, Quaternion.Euler(0.0f, 180.0f, 0.0f)) as GameObject;
+		_tempObj = Instantiate(spawnPrefab, parentTf.position, Quaternion.Euler(0.0f, 180.0f, 0.0f));
 
 		StartCoroutine(WaitAndDespawn());
 	}
