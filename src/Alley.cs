@@ -218,15 +218,15 @@ public class Alley : MonoBehaviour
 					}
 				}
 
-				int fromLeft = floor + floorConfigs[i].tileHeight;
-				int fromRight = floor - 1;
+				int floorAbove = floor + floorConfigs[i].tileHeight;
+				int floorBelow = floor - 1;
 				// Configs whose filter shares bits with the neighbour directly above or below are
 				// rejected, so matching types never stack next to each other.
-				if ( isValid && fromLeft < maxWindowCount && (floors[column, fromLeft].filter & floorConfigs[i].filterType) != 0)
+				if ( isValid && floorAbove < maxWindowCount && (floors[column, floorAbove].filter & floorConfigs[i].filterType) != 0)
 				{
 					isValid = false;
 				}
-				if (isValid && fromRight >= 0 && (floors[column, fromRight].filter & floorConfigs[i].filterType) != 0)
+				if (isValid && floorBelow >= 0 && (floors[column, floorBelow].filter & floorConfigs[i].filterType) != 0)
 				{
 					isValid = false;
 				}
@@ -234,12 +234,12 @@ public class Alley : MonoBehaviour
 				if ( isValid && floorConfigs[i].tileWidth == 2 )
 				{
 					int other = 1 - column;
-					if (fromLeft < maxWindowCount && (floors[other, fromLeft].filter & floorConfigs[i].filterType) != 0)
+					if (floorAbove < maxWindowCount && (floors[other, floorAbove].filter & floorConfigs[i].filterType) != 0)
 					{
 						isValid = false;
 					}
 
-					if (isValid && fromRight >= 0 && (floors[other, fromRight].filter & floorConfigs[i].filterType) != 0)
+					if (isValid && floorBelow >= 0 && (floors[other, floorBelow].filter & floorConfigs[i].filterType) != 0)
 					{
 						isValid = false;
 					}

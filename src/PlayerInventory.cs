@@ -407,8 +407,8 @@ public class PlayerInventory : ISerializable
 	{
 		float timeTillNext = 0;
 
-		float next5 = Mathf.Floor(_currentStamina + 1.0f);
-		float diff = next5 - _currentStamina;
+		float nextPoint = Mathf.Floor(_currentStamina + 1.0f);
+		float diff = nextPoint - _currentStamina;
 
 		timeTillNext = diff * 60f * 60f;
 
