@@ -1,4 +1,4 @@
-// Job 2: the content check and download, with the test serving stubs/content over loopback HTTP.
+// The content check and download, with the test serving stubs/content over loopback HTTP.
 using System;
 using System.Diagnostics;
 using System.IO;
